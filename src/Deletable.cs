@@ -1,0 +1,3 @@
+public class Deletable {
+	public int penalty;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ResourceRefs : MonoBehaviour {
+	public static ResourceRefs instance;
+	public Material gridMaterial;
+
+	void Awake () {
+		instance = this;
+	}
+}

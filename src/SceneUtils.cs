@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public static class SceneUtils {
+	public static string SceneName { get { return Application.loadedLevelName; } }
+}

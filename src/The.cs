@@ -1,0 +1,4 @@
+public static class The {
+	public static Game Game;
+	public static bool ZenMode;
+}
