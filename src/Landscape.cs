@@ -20,6 +20,7 @@ public class Landscape : MonoBehaviour {
 	}
 	
 	private void Start () {
+		Generate();
 	}
 	
 	public static Stream Binary (string path) {
