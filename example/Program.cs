@@ -81,7 +81,9 @@ static class Program {
 
 		foreach (float speed in new[] { 1.0f, 2.0f, 0.0f }) {
 			game.Paused = speed == 0.0f;
-			game.SpeedMultiplier = game.Paused ? game.SpeedMultiplier : speed;
+			if (!game.Paused) {
+				game.SpeedMultiplier = speed;
+			}
 			Run(50);
 			Console.WriteLine("{0}: level time {1:0.00}, sparks {2}, smoke rate {3} lifetime {4}, water offset {5:0.00}",
 				game.Paused ? "paused" : "speed " + speed, game.LevelTime, sparksEmitter.particleCount,
