@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Steamworks;
+using System.Globalization;
 
 public static class SteamPlayerPrefs {
 
@@ -161,10 +162,11 @@ public static class SteamPlayerPrefs {
 							_stringValues[key] = pair.Value;
 							break;
 						case 'i':
-							_intValues[key] = int.Parse(pair.Value);
+							_intValues[key] = int.TryParse(pair.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : int.Parse(pair.Value);
 							break;
 						case 'f':
-							_floatValues[key] = float.Parse(pair.Value);
+							// Saves before the invariant form have the writer's decimal separator.
+							_floatValues[key] = float.TryParse(pair.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.Parse(pair.Value);
 							break;
 						}
 					}
@@ -182,10 +184,10 @@ public static class SteamPlayerPrefs {
 				data["s" + pair.Key] = pair.Value;
 			}
 			foreach (KeyValuePair<string, int> pair in _intValues) {
-				data["i" + pair.Key] = pair.Value.ToString();
+				data["i" + pair.Key] = pair.Value.ToString(CultureInfo.InvariantCulture);
 			}
 			foreach (KeyValuePair<string, float> pair in _floatValues) {
-				data["f" + pair.Key] = pair.Value.ToString();
+				data["f" + pair.Key] = pair.Value.ToString(CultureInfo.InvariantCulture);
 			}
 
 			var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
@@ -231,6 +233,9 @@ public static class SteamStats {
 	}
 	
 	public static void Destroyed(int value) {
+		if (_destroyedCache == 0 && SteamPlayerPrefs.IsSteamAvailable) {
+			SteamUserStats.GetStat("mostExpensiveObjectDestroyed", out _destroyedCache);
+		}
 		if (value > _destroyedCache) {
 			SetStat("mostExpensiveObjectDestroyed", value);
 			_destroyedCache = value;
