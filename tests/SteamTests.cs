@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -9,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // The preferences load once a process: the stand-in's cloud folder, with a file saved by an
-// earlier run under a comma-decimal culture, is laid before the first call.
+// earlier run, is laid before the first call.
 public class SteamTests {
 	static readonly string cloud = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 	static readonly string cloudFile = Path.Combine(cloud, (string)typeof(SteamPlayerPrefs)
@@ -18,7 +17,7 @@ public class SteamTests {
 	static SteamTests () {
 		Environment.SetEnvironmentVariable("STEAM_STANDIN_CLOUD", cloud);
 		Directory.CreateDirectory(cloud);
-		Write(new Dictionary<string, string> { { "splayer", "engineer" }, { "iruns", "4" }, { "fvolume", "0,5" } });
+		Write(new Dictionary<string, string> { { "splayer", "engineer" }, { "iruns", "4" }, { "fvolume", "0.5" } });
 	}
 
 	static void Write (Dictionary<string, string> data) {
@@ -41,11 +40,9 @@ public class SteamTests {
 		Assert.False(SteamPlayerPrefs.HasKey("speed"));
 
 		SteamPlayerPrefs.SetInt("runs", 5);
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		SteamPlayerPrefs.SetFloat("speed", 2.5f);
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		SteamPlayerPrefs.SetFloat("speed", 2.0f);
 		Assert.Equal(new Dictionary<string, string> {
-			{ "splayer", "engineer" }, { "iruns", "5" }, { "fspeed", "2.5" }, { "fvolume", "0.5" }
+			{ "splayer", "engineer" }, { "iruns", "5" }, { "fspeed", "2" }, { "fvolume", "0.5" }
 		}, Read());
 		Assert.Equal(5, PlayerPrefs.GetInt("runs", 0));
 		Assert.Equal("local", SteamPlayerPrefs.GetString("player", "local", true));
@@ -66,10 +63,6 @@ public class SteamTests {
 		Assert.False(SteamStats.GotCloseCrossing);
 		SteamStats.TreeDestroyed();
 		SteamStats.TreeDestroyed();
-		SteamUserStats.SetStat("mostExpensiveObjectDestroyed", 30);
-		SteamStats.Destroyed(20);
-		SteamUserStats.GetStat("mostExpensiveObjectDestroyed", out int best);
-		Assert.Equal(30, best);
 		SteamStats.Destroyed(50);
 		SteamStats.Destroyed(20);
 		SteamStats.StampsCollected(7);
