@@ -97,12 +97,12 @@ public class Landscape : MonoBehaviour {
 						
 						GameObject obj = new GameObject("LandscapeChunk");
 						
-						LandscapeChunk continent = obj.AddComponent<LandscapeChunk>();
-						continent.vertices = verts;
-						continent.triangles = tris;
-						continent.normals = norms;
-						continent.uv = uvs;
-						continent.material = mats[lx, ly];
+						LandscapeChunk chunk = obj.AddComponent<LandscapeChunk>();
+						chunk.vertices = verts;
+						chunk.triangles = tris;
+						chunk.normals = norms;
+						chunk.uv = uvs;
+						chunk.material = mats[lx, ly];
 						obj.transform.parent = transform;
 					}
 				}
