@@ -66,14 +66,12 @@ public class GridRenderer : MonoBehaviour {
 		if (meshType == MeshType.Build) {
 			UniqueList<Cell> available = The.Game.Painter.AvailableCells;
 			for (int i = 0; i < available.Count; i++) {
-				Cell cell = available[i];
-				AddCell(cell, true, false, false);
+				AddCell(available[i], true, false, false);
 			}
 
 			IList<Cell> path = The.Game.Painter.PathCells;
 			for (int i = 0; i < path.Count; i++) {
-				Cell cell = path[i];
-				AddCell(cell, false, false, true);
+				AddCell(path[i], false, false, true);
 			}
 		}
 	
@@ -98,10 +96,8 @@ public class GridRenderer : MonoBehaviour {
 		else {
 			if (c.deletables.Count > 0) {
 				int pen = 0;
-				UniqueList<Deletable> deletables = c.deletables;
-				for (int i = 0; i < deletables.Count; i++) {
-					Deletable del = deletables[i];
-					pen += del.penalty;
+				for (int i = 0; i < c.deletables.Count; i++) {
+					pen += c.deletables[i].penalty;
 				}
 
 				if (pen > 0) {
