@@ -107,8 +107,7 @@ public static class SteamPlayerPrefs {
 				return deflt;
 			}
 		} else {
-			string str =  PlayerPrefs.GetString(name, deflt);
-			return str;
+			return PlayerPrefs.GetString(name, deflt);
 		}
 	}
 	
